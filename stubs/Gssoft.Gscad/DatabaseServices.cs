@@ -63,7 +63,6 @@ namespace Gssoft.Gscad.DatabaseServices
         }
 
         public int Count => ids.Count;
-        public ObjectId this[int index] => ids[index];
 
         public void Add(ObjectId value)
         {
