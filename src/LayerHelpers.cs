@@ -16,12 +16,11 @@ internal sealed class LayerHelpers
 		// ObjectId.Null is returned when no layer matches or when reading fails.
 		ObjectId result = ObjectId.Null;
 		Database workingDatabase = HostApplicationServices.WorkingDatabase;
-		// The layer table is opened outside the transaction below. Only the records are opened
-		// inside it.
-		LayerTable layerTable = (LayerTable)ObjectHelper.GetObjectSafe(workingDatabase.LayerTableId);
 		Transaction transaction = workingDatabase.TransactionManager.StartTransaction();
 		try
 		{
+			// The layer table and its records are opened in the same transaction.
+			LayerTable layerTable = (LayerTable)transaction.GetObject(workingDatabase.LayerTableId, OpenMode.ForRead, false);
 			using (SymbolTableEnumerator enumerator = layerTable.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -74,9 +73,8 @@ internal sealed class LayerHelpers
                         using (LayerTableRecord layerTableRecord = new LayerTableRecord())
                         {
                             layerTableRecord.Name = layerName;
-                            // This is checked again because the layer may have been added between
-                            // the lookup above and this point. In that case the commit still runs
-                            // and the result stays ObjectId.Null.
+                            // The table matches names ignoring case, unlike the lookup above, and
+                            // the layer may also have been added since. Then that layer is returned.
                             if (!layerTable.Has(layerTableRecord.Name))
                             {
                                 layerTable.UpgradeOpen();
@@ -86,6 +84,8 @@ internal sealed class LayerHelpers
                                 transaction.AddNewlyCreatedDBObject(layerTableRecord, true);
                                 result2 = layerTableRecord.ObjectId;
                             }
+                            else
+                                result2 = layerTable[layerTableRecord.Name];
                             transaction.Commit();
                         }
                     }

@@ -81,7 +81,9 @@ internal sealed class XDataHelper
 	public static void RemoveXData(Transaction transaction, Gssoft.Gscad.DatabaseServices.DBObject dbObject)
 	{
 		EnsureRegApp(transaction, dbObject);
-		if (!dbObject.IsErased && dbObject is Gssoft.Gscad.DatabaseServices.Entity && dbObject.XData != null && dbObject.GetXDataForApplication(XDataAppName) != null)
+		ResultBuffer xData = null;
+		ResultBuffer appData = null;
+		if (!dbObject.IsErased && dbObject is Gssoft.Gscad.DatabaseServices.Entity && (xData = dbObject.XData) != null && (appData = dbObject.GetXDataForApplication(XDataAppName)) != null)
 		{
 			((Gssoft.Gscad.DatabaseServices.DBObject)dbObject).UpgradeOpen();
 			// A buffer that holds only the application name removes that application's data from
@@ -90,6 +92,8 @@ internal sealed class XDataHelper
 			dbObject.XData = resultBuffer;
 			((DisposableWrapper)resultBuffer).Dispose();
 		}
+		xData?.Dispose();
+		appData?.Dispose();
 	}
 
 	public static void SetXDataValueById(ObjectId objectId, double value)

@@ -60,6 +60,7 @@ namespace PL.Symeza.Tests
             }
             Assert.Single(ids, id => ((LayerTableRecord)DatabaseAccess.GetObject(id)).Name == "Roof");
             Assert.True(LayersHelper.getLayerIDbyName("ROOF").IsNull);
+            Assert.Equal(layerId, LayersHelper.createLayer("ROOF"));
             ObjectId bad = ObjectId.Null;
             Assert.Contains("Błąd w createLayer", CommandLine.Output(() => bad = LayersHelper.createLayer("a<b")));
             Assert.True(bad.IsNull);

@@ -11,6 +11,7 @@ namespace PL.Symeza.Tests
         [Theory]
         [InlineData(100, 10, "60/600")]
         [InlineData(1200, 5, "2/600")]
+        [InlineData(0, 0, "0/600")]
         public void Ticks_MoveTheMeterByShareOfItsSixHundredSteps(long operations, int ticks, string reached)
         {
             string output = CommandLine.Output(() =>

@@ -89,10 +89,10 @@ internal sealed class RegistrySettings
         string result = string.Empty;
         try
         {
-            // If the key is missing, OpenSubKey returns null. If the value is missing, GetValue
-            // returns null. Both cases throw here, are swallowed below, and leave result empty.
+            // If the key is missing, OpenSubKey returns null, which throws here and is swallowed
+            // below. If the value is missing, GetValue returns null, which converts to empty.
             RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(RegistrySettings.BaseKey + "Settings");
-            result = registryKey.GetValue(name).ToString();
+            result = Convert.ToString(registryKey.GetValue(name));
             registryKey.Close();
         }
         catch (Exception)
@@ -192,6 +192,7 @@ internal sealed class RegistrySettings
                 string item = current + "=" + Convert.ToString(registryKey.GetValue(current));
                 list.Add(item);
             }
+            registryKey.Close();
         }
         catch (Exception)
         {

@@ -99,7 +99,7 @@ sealed internal class LongOperationState : IDisposable
     /// <summary>
     /// Call this before Tick. Integer division drops remainders. For 1200 ops, the meter advances
     /// once every 2 ticks. For 100 ops, it advances 6 steps per tick. For 250 ops, it advances 2
-    /// steps per tick and ends at 500 of 600.
+    /// steps per tick and ends at 500 of 600. For no ops, ticks do not advance it.
     /// </summary>
     public void ConfigureStep(long totalOps)
     {
@@ -107,7 +107,7 @@ sealed internal class LongOperationState : IDisposable
         if (ignore)
             ticksInBillion = totalOps / 600;
         else
-            ticksInBillion = 600 / totalOps;
+            ticksInBillion = totalOps > 0 ? 600 / totalOps : 0;
     }
     public bool Tick()
     {
