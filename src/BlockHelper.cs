@@ -5,18 +5,13 @@ using Gssoft.Gscad.ApplicationServices;
 using Gssoft.Gscad.DatabaseServices;
 using Gssoft.Gscad.Geometry;
 using Core = Gssoft.Gscad.ApplicationServices.Core;
-using Enum = System.Enum;
-using Exception = System.Exception;
-using Color = Gssoft.Gscad.Colors.Color;
-using IDisposable = System.IDisposable;
-using Point3d = Gssoft.Gscad.Geometry.Point3d;
 
 /// <summary>
 /// Block lookup, dynamic block reference search and insertion with attributes.
 /// </summary>
 internal sealed class BlockHelper
 {
-	public static ObjectIdCollection GetDynamicBlockReferenceIds(string blockName, Gssoft.Gscad.DatabaseServices.Database database)
+	public static ObjectIdCollection GetDynamicBlockReferenceIds(string blockName, Database database)
 	{
 		ObjectIdCollection result = new ObjectIdCollection();
 		if (database == null)
@@ -36,31 +31,29 @@ internal sealed class BlockHelper
 	/// those records as well as from the named record. The search stops at the first matching name,
 	/// which is case-sensitive. It returns an empty collection when no dynamic block matches.
 	/// </summary>
-	public static ObjectIdCollection CollectDynamicBlockReferenceIds(string blockName, Transaction transaction, Gssoft.Gscad.DatabaseServices.Database database)
+	public static ObjectIdCollection CollectDynamicBlockReferenceIds(string blockName, Transaction transaction, Database database)
 	{
 		ObjectIdCollection result = new ObjectIdCollection();
 		if (database == null)
 		{
 			database = Core.Application.DocumentManager.MdiActiveDocument.Database;
 		}
-		using SymbolTableEnumerator enumerator = ((SymbolTable)((DBObject)transaction.GetObject(database.BlockTableId, OpenMode.ForRead) as Gssoft.Gscad.DatabaseServices.BlockTable)).GetEnumerator();
+		using SymbolTableEnumerator enumerator = (transaction.GetObject(database.BlockTableId, OpenMode.ForRead) as BlockTable).GetEnumerator();
 		while (enumerator.MoveNext())
 		{
-			if (!(transaction.GetObject(enumerator.Current, OpenMode.ForRead) is Gssoft.Gscad.DatabaseServices.BlockTableRecord blockTableRecord) || !blockTableRecord.IsDynamicBlock || !((SymbolTableRecord)blockTableRecord).Name.Equals(blockName))
+			if (!(transaction.GetObject(enumerator.Current, OpenMode.ForRead) is BlockTableRecord blockTableRecord) || !blockTableRecord.IsDynamicBlock || !blockTableRecord.Name.Equals(blockName))
 			{
 				continue;
 			}
 			ObjectIdCollection blockReferenceIds = blockTableRecord.GetBlockReferenceIds(true, false);
 			ObjectIdCollection anonymousBlockIds = blockTableRecord.GetAnonymousBlockIds();
-			ObjectIdCollection objectIdCollection = new ObjectIdCollection();
 			foreach (ObjectId anonymousBlockId in anonymousBlockIds)
 			{
-				foreach (ObjectId blockReferenceId in ((Gssoft.Gscad.DatabaseServices.BlockTableRecord)transaction.GetObject(anonymousBlockId, OpenMode.ForRead)).GetBlockReferenceIds(true, false))
+				foreach (ObjectId blockReferenceId in ((BlockTableRecord)transaction.GetObject(anonymousBlockId, OpenMode.ForRead)).GetBlockReferenceIds(true, false))
 				{
-					objectIdCollection.Add(blockReferenceId);
+					result.Add(blockReferenceId);
 				}
 			}
-			result = objectIdCollection;
 			foreach (ObjectId referenceId in blockReferenceIds)
 			{
 				result.Add(referenceId);
@@ -98,12 +91,12 @@ internal sealed class BlockHelper
 		}
 	}
 
-	public static ObjectId InsertBlockReference(Gssoft.Gscad.DatabaseServices.Database database, string blockName, Point3d position, double rotation, Scale3d scale, Matrix3d transform, List<string> tags, List<string> values)
+	public static ObjectId InsertBlockReference(Database database, string blockName, Point3d position, double rotation, Scale3d scale, Matrix3d transform, List<string> tags, List<string> values)
 	{
 		ObjectId referenceId = ObjectId.Null;
 		using (Transaction transaction = database.TransactionManager.StartTransaction())
 		{
-			Gssoft.Gscad.DatabaseServices.BlockTable blockTable = transaction.GetObject(database.BlockTableId, OpenMode.ForRead) as Gssoft.Gscad.DatabaseServices.BlockTable;
+			BlockTable blockTable = transaction.GetObject(database.BlockTableId, OpenMode.ForRead) as BlockTable;
 			ObjectId blockId = FindBlockRecordId(blockTable.Id, blockName);
 			if (blockId.IsNull)
 			{
@@ -112,8 +105,8 @@ internal sealed class BlockHelper
 				string text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + blockName + ".dwg";
 				if (!string.IsNullOrEmpty(text))
 				{
-					((DBObject)blockTable).UpgradeOpen();
-					using (Gssoft.Gscad.DatabaseServices.Database sourceDatabase = new Gssoft.Gscad.DatabaseServices.Database(false, true))
+					blockTable.UpgradeOpen();
+					using (Database sourceDatabase = new Database(false, true))
 					{
 						sourceDatabase.ReadDwgFile(text, FileShare.Read, true, null);
 						database.Insert(blockName, sourceDatabase, false);
@@ -127,17 +120,17 @@ internal sealed class BlockHelper
 					return referenceId;
 				}
 			}
-			Gssoft.Gscad.DatabaseServices.BlockTableRecord blockTableRecord = (Gssoft.Gscad.DatabaseServices.BlockTableRecord)transaction.GetObject(database.CurrentSpaceId, OpenMode.ForWrite);
-			((DBObject)blockTableRecord).UpgradeOpen();
+			BlockTableRecord blockTableRecord = (BlockTableRecord)transaction.GetObject(database.CurrentSpaceId, OpenMode.ForWrite);
+			blockTableRecord.UpgradeOpen();
 			BlockReference blockReference = new BlockReference(position, blockId)
 			{
 				ScaleFactors = scale,
 				Rotation = rotation
 			};
-			((Entity)blockReference).TransformBy(transform);
-			referenceId = blockTableRecord.AppendEntity((Entity)blockReference);
-			transaction.AddNewlyCreatedDBObject((DBObject)blockReference, true);
-			Gssoft.Gscad.DatabaseServices.BlockTableRecord blockTableRecord2 = transaction.GetObject(blockId, OpenMode.ForRead) as Gssoft.Gscad.DatabaseServices.BlockTableRecord;
+			blockReference.TransformBy(transform);
+			referenceId = blockTableRecord.AppendEntity(blockReference);
+			transaction.AddNewlyCreatedDBObject(blockReference, true);
+			BlockTableRecord blockTableRecord2 = transaction.GetObject(blockId, OpenMode.ForRead) as BlockTableRecord;
 			if (blockTableRecord2.HasAttributeDefinitions)
 			{
 				foreach (ObjectId item in blockTableRecord2)
@@ -150,7 +143,7 @@ internal sealed class BlockHelper
 						// so this must come after TransformBy.
 						attributeReference.SetAttributeFromBlock(attributeDefinition, blockReference.BlockTransform);
 						blockReference.AttributeCollection.AppendAttribute(attributeReference);
-						transaction.AddNewlyCreatedDBObject((DBObject)attributeReference, true);
+						transaction.AddNewlyCreatedDBObject(attributeReference, true);
 						// Tags and values are matched by index. Tags that are not listed keep the
 						// definition's default text.
 						if (tags == null || !tags.Contains(attributeDefinition.Tag))
@@ -160,8 +153,8 @@ internal sealed class BlockHelper
 						int index = tags.IndexOf(attributeDefinition.Tag);
 						if (index >= 0)
 						{
-							((DBText)attributeReference).TextString = values[index];
-							((DBText)attributeReference).AdjustAlignment(database);
+							attributeReference.TextString = values[index];
+							attributeReference.AdjustAlignment(database);
 						}
 					}
 				}

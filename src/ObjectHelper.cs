@@ -23,7 +23,7 @@ internal sealed class ObjectHelper
 		}
 		finally
 		{
-			((DisposableWrapper)transaction).Dispose();
+			transaction.Dispose();
 		}
 		return result;
 	}

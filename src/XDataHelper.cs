@@ -18,16 +18,15 @@ internal sealed class XDataHelper
 	/// Returns the first real value (code 1040) that follows this application's name (code 1001).
 	/// It returns 0 when there is no extended data or no matching entry.
 	/// </summary>
-	public static double GetXDataValue(Gssoft.Gscad.DatabaseServices.DBObject dbObject)
+	public static double GetXDataValue(DBObject dbObject)
 	{
 		double result = 0.0;
 		ResultBuffer xData = dbObject.XData;
 		if (xData != null)
 		{
 			bool appFound = false;
-			foreach (TypedValue item in xData)
+			foreach (TypedValue current in xData)
 			{
-				TypedValue current = item;
 				if (current.TypeCode == 1001 && current.Value.ToString() == XDataAppName)
 				{
 					appFound = true;
@@ -38,12 +37,12 @@ internal sealed class XDataHelper
 					break;
 				}
 			}
-			((DisposableWrapper)xData).Dispose();
+			xData.Dispose();
 		}
 		return result;
 	}
 
-	public static void SetXDataValue(Transaction transaction, Gssoft.Gscad.DatabaseServices.DBObject dbObject, double value)
+	public static void SetXDataValue(Transaction transaction, DBObject dbObject, double value)
 	{
 		// Extended data for an application name that is not registered is rejected, so the name is
 		// registered first.
@@ -56,41 +55,41 @@ internal sealed class XDataHelper
 		// This replaces the extended data for this application with the name and one value. The
 		// object must already be open for write.
 		dbObject.XData = resultBuffer;
-		((DisposableWrapper)resultBuffer).Dispose();
+		resultBuffer.Dispose();
 	}
 
 	/// <summary>
 	/// Opens the registered application table for write only when the name is missing.
 	/// </summary>
-	private static void EnsureRegApp(Transaction transaction, Gssoft.Gscad.DatabaseServices.DBObject dbObject)
+	private static void EnsureRegApp(Transaction transaction, DBObject dbObject)
 	{
-		Gssoft.Gscad.DatabaseServices.Database database = dbObject.Database;
+		Database database = dbObject.Database;
 		RegAppTable regTable = transaction.GetObject(database.RegAppTableId, OpenMode.ForRead) as RegAppTable;
-		if (!((SymbolTable)regTable).Has(XDataAppName))
+		if (!regTable.Has(XDataAppName))
 		{
-			((Gssoft.Gscad.DatabaseServices.DBObject)regTable).UpgradeOpen();
+			regTable.UpgradeOpen();
 			RegAppTableRecord regAppTableRecord = new RegAppTableRecord
 			{
 				Name = XDataAppName
 			};
-			((SymbolTable)regTable).Add((SymbolTableRecord)(object)regAppTableRecord);
-			transaction.AddNewlyCreatedDBObject((Gssoft.Gscad.DatabaseServices.DBObject)(object)regAppTableRecord, true);
+			regTable.Add(regAppTableRecord);
+			transaction.AddNewlyCreatedDBObject(regAppTableRecord, true);
 		}
 	}
 
-	public static void RemoveXData(Transaction transaction, Gssoft.Gscad.DatabaseServices.DBObject dbObject)
+	public static void RemoveXData(Transaction transaction, DBObject dbObject)
 	{
 		EnsureRegApp(transaction, dbObject);
 		ResultBuffer xData = null;
 		ResultBuffer appData = null;
-		if (!dbObject.IsErased && dbObject is Gssoft.Gscad.DatabaseServices.Entity && (xData = dbObject.XData) != null && (appData = dbObject.GetXDataForApplication(XDataAppName)) != null)
+		if (!dbObject.IsErased && dbObject is Entity && (xData = dbObject.XData) != null && (appData = dbObject.GetXDataForApplication(XDataAppName)) != null)
 		{
-			((Gssoft.Gscad.DatabaseServices.DBObject)dbObject).UpgradeOpen();
+			dbObject.UpgradeOpen();
 			// A buffer that holds only the application name removes that application's data from
 			// the object.
 			ResultBuffer resultBuffer = new ResultBuffer(new TypedValue(1001, XDataAppName));
 			dbObject.XData = resultBuffer;
-			((DisposableWrapper)resultBuffer).Dispose();
+			resultBuffer.Dispose();
 		}
 		xData?.Dispose();
 		appData?.Dispose();
