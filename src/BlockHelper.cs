@@ -102,13 +102,13 @@ internal sealed class BlockHelper
 			{
 				// A missing block definition is loaded from "<blockName>.dwg" in the add-in's own
 				// folder.
-				string text = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + blockName + ".dwg";
-				if (!string.IsNullOrEmpty(text))
+				string blockFilePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + blockName + ".dwg";
+				if (!string.IsNullOrEmpty(blockFilePath))
 				{
 					blockTable.UpgradeOpen();
 					using (Database sourceDatabase = new Database(false, true))
 					{
-						sourceDatabase.ReadDwgFile(text, FileShare.Read, true, null);
+						sourceDatabase.ReadDwgFile(blockFilePath, FileShare.Read, true, null);
 						database.Insert(blockName, sourceDatabase, false);
 					}
 					// The lookup is repeated so that blockId points to the definition just
@@ -120,20 +120,20 @@ internal sealed class BlockHelper
 					return referenceId;
 				}
 			}
-			BlockTableRecord blockTableRecord = (BlockTableRecord)transaction.GetObject(database.CurrentSpaceId, OpenMode.ForWrite);
-			blockTableRecord.UpgradeOpen();
+			BlockTableRecord currentSpace = (BlockTableRecord)transaction.GetObject(database.CurrentSpaceId, OpenMode.ForWrite);
+			currentSpace.UpgradeOpen();
 			BlockReference blockReference = new BlockReference(position, blockId)
 			{
 				ScaleFactors = scale,
 				Rotation = rotation
 			};
 			blockReference.TransformBy(transform);
-			referenceId = blockTableRecord.AppendEntity(blockReference);
+			referenceId = currentSpace.AppendEntity(blockReference);
 			transaction.AddNewlyCreatedDBObject(blockReference, true);
-			BlockTableRecord blockTableRecord2 = transaction.GetObject(blockId, OpenMode.ForRead) as BlockTableRecord;
-			if (blockTableRecord2.HasAttributeDefinitions)
+			BlockTableRecord blockDefinition = transaction.GetObject(blockId, OpenMode.ForRead) as BlockTableRecord;
+			if (blockDefinition.HasAttributeDefinitions)
 			{
-				foreach (ObjectId item in blockTableRecord2)
+				foreach (ObjectId item in blockDefinition)
 				{
 					AttributeDefinition attributeDefinition = transaction.GetObject(item, OpenMode.ForRead) as AttributeDefinition;
 					if (attributeDefinition != null)

@@ -65,7 +65,7 @@ internal sealed class LayerHelpers
             Database workingDatabase = HostApplicationServices.WorkingDatabase;
             using (Transaction transaction = workingDatabase.TransactionManager.StartTransaction())
             {
-                ObjectId result2 = ObjectId.Null;
+                ObjectId layerId = ObjectId.Null;
                 using (LayerTable layerTable = (LayerTable)transaction.GetObject(workingDatabase.LayerTableId, OpenMode.ForRead, false, true))
                 {
                     using (LinetypeTable linetypeTable = (LinetypeTable)transaction.GetObject(workingDatabase.LinetypeTableId, OpenMode.ForWrite, false, true))
@@ -82,15 +82,15 @@ internal sealed class LayerHelpers
                                 // The record must be added to the table before it is registered
                                 // with the transaction.
                                 transaction.AddNewlyCreatedDBObject(layerTableRecord, true);
-                                result2 = layerTableRecord.ObjectId;
+                                layerId = layerTableRecord.ObjectId;
                             }
                             else
-                                result2 = layerTable[layerTableRecord.Name];
+                                layerId = layerTable[layerTableRecord.Name];
                             transaction.Commit();
                         }
                     }
                 }
-                result = result2;
+                result = layerId;
             }
         }
         catch (System.Exception ex)

@@ -22,19 +22,19 @@ internal sealed class PromptHelper
 			DefaultValue = defaultValue,
 			UseDefaultValue = true
 		};
-		PromptIntegerResult integer;
+		PromptIntegerResult integerResult;
 		do
 		{
 			// Keeps prompting until a valid positive integer is entered. Cancelling aborts the
 			// command with a UserBreak exception.
-			integer = editor.GetInteger(promptOptions);
-			if (integer.Status == PromptStatus.Cancel)
+			integerResult = editor.GetInteger(promptOptions);
+			if (integerResult.Status == PromptStatus.Cancel)
 			{
 				throw new Exception(ErrorStatus.UserBreak);
 			}
 		}
-		while (integer.Status != PromptStatus.OK);
-		return integer.Value;
+		while (integerResult.Status != PromptStatus.OK);
+		return integerResult.Value;
 	}
 
 	public static double PromptDouble(string message, double defaultValue)
@@ -47,15 +47,14 @@ internal sealed class PromptHelper
 			AllowNegative = false,
 			AllowZero = false
 		};
-		PromptDoubleResult @double = editor.GetDouble(promptOptions);
+		PromptDoubleResult doubleResult = editor.GetDouble(promptOptions);
 		// Returns 0.0 on cancel or any other status. Since zero itself cannot be entered, callers
 		// can treat 0.0 as "no value".
-		if (@double.Status != PromptStatus.OK)
+		if (doubleResult.Status != PromptStatus.OK)
 		{
 			return 0.0;
 		}
-		defaultValue = @double.Value;
-		return defaultValue;
+		return doubleResult.Value;
 	}
 
 	/// <summary>

@@ -11,15 +11,15 @@ namespace PL.Symeza
 
     public class LongOperationManager : IDisposable,IMessageFilter
     {
-        private LongOperationState _Worker;
+        private LongOperationState _State;
 
-        public bool cancelled { get => _Worker.CancelRequested; }
+        public bool cancelled { get => _State.CancelRequested; }
 
         public LongOperationManager(string message, string title = "Long Operation Manager")
         {
             // The meter is started here and the filter is registered, so Esc can be seen from
             // construction until Dispose.
-            _Worker = new LongOperationState(message, title);
+            _State = new LongOperationState(message, title);
             // Application.AddMessageFilter registers only for the calling thread's message loop,
             // so construct and tick on the UI thread.
             Application.AddMessageFilter(this);
@@ -35,23 +35,23 @@ namespace PL.Symeza
         /// </summary>
         public void Dispose()
         {
-            _Worker.Dispose();
+            _State.Dispose();
             Application.RemoveMessageFilter(this);
         }
 
         public bool PreFilterMessage(ref Message message)
         {
-            return _Worker.HandleEscapeKey(ref message);
+            return _State.HandleEscapeKey(ref message);
         }
 
         public void SetTotalOperations(long totalOps)
         {
-            _Worker.ConfigureStep(totalOps);
+            _State.ConfigureStep(totalOps);
         }
 
         public bool Tick()
         {
-            return _Worker.Tick();
+            return _State.Tick();
         }
     }
 }
@@ -63,17 +63,17 @@ namespace PL.Symeza
 sealed internal class LongOperationState : IDisposable
 {
     private ProgressMeter meter;
-    private long ticksInBillion = 0;
-    private long tockCounter = 0;
-    private bool ignore = false;
+    private long stepRatio = 0;
+    private long tickCounter = 0;
+    private bool manyOperations = false;
     public bool CancelRequested = false;
     /// <summary>
     /// Every instance is tracked statically so that CleanAll can stop meters left open. Dispose
     /// does not remove an instance from this list.
     /// </summary>
     private static List<LongOperationState> _Instances = new List<LongOperationState>();
-    private int iID = 0;
-    private static int sID = 0;
+    private int instanceId = 0;
+    private static int lastInstanceId = 0;
     private string _Title = string.Empty;
     public LongOperationState(string message, string title = "Long Operation Manager")
     {
@@ -82,8 +82,8 @@ sealed internal class LongOperationState : IDisposable
         meter.Start(message);
         // This limit is the fixed scale that ConfigureStep divides against.
         meter.SetLimit(600);
-        tockCounter = 0;
-        iID = ++sID;
+        tickCounter = 0;
+        instanceId = ++lastInstanceId;
         _Instances.Add(this);
     }
 
@@ -103,17 +103,17 @@ sealed internal class LongOperationState : IDisposable
     /// </summary>
     public void ConfigureStep(long totalOps)
     {
-        ignore = totalOps >= 600;
-        if (ignore)
-            ticksInBillion = totalOps / 600;
+        manyOperations = totalOps >= 600;
+        if (manyOperations)
+            stepRatio = totalOps / 600;
         else
-            ticksInBillion = totalOps > 0 ? 600 / totalOps : 0;
+            stepRatio = totalOps > 0 ? 600 / totalOps : 0;
     }
     public bool Tick()
     {
-        if (!ignore)
+        if (!manyOperations)
         {
-            for (int i = 0; i < ticksInBillion; i++)
+            for (int i = 0; i < stepRatio; i++)
                 meter.MeterProgress();
             // DoEvents pumps messages, so Esc reaches the filter and sets the cancel flag between
             // ticks.
@@ -123,10 +123,10 @@ sealed internal class LongOperationState : IDisposable
         {
             // In this mode, messages are pumped only when the meter advances, so Esc is noticed at
             // most once per step.
-            if (++tockCounter == ticksInBillion)
+            if (++tickCounter == stepRatio)
             {
                 meter.MeterProgress();
-                tockCounter = 0;
+                tickCounter = 0;
                 System.Windows.Forms.Application.DoEvents();
             }
         }
