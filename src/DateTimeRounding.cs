@@ -8,8 +8,7 @@ internal static class DateTimeRounding
     /// </summary>
     public static DateTime RoundDateTimeTo(this DateTime dateTime, Extensions.RoundTo roundTo)
     {
-        DateTime result;
-        result = default(DateTime);
+        DateTime result = default(DateTime);
         switch (roundTo)
         {
             case Extensions.RoundTo.Second:

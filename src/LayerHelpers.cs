@@ -120,11 +120,9 @@ internal sealed class LayerHelpers
         // collection rather than null.
         if (selRes.Status != PromptStatus.OK)
         { 
-            ObjectIdCollection retval0 = new ObjectIdCollection(); 
-            return retval0; 
+            return new ObjectIdCollection(); 
         }
-        ObjectIdCollection retval = new ObjectIdCollection(selRes.Value.GetObjectIds());
-        return retval;
+        return new ObjectIdCollection(selRes.Value.GetObjectIds());
     }
 
 }

@@ -34,8 +34,7 @@ namespace PL.Symeza
         /// <param name="rt"></param>
         public static DateTime RoundDateTime(this DateTime dateTime, RoundTo rt)
         {
-            DateTime d;
-            d = default(DateTime);
+            DateTime d = default(DateTime);
             // Each case truncates to the unit and adds one unit when the next finer field is at or
             // past its half. For example, 10:29:59 rounds to 10:00 by Hour, because only minutes
             // are checked.

@@ -184,7 +184,6 @@ internal sealed class RegistrySettings
         try
         {
             RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(RegistrySettings.BaseKey + subKeyName);
-            registryKey.GetValueNames();
             foreach (string current in registryKey.GetValueNames())
             {
                 // Convert.ToString turns non-string registry values into text, and turns a null

@@ -18,7 +18,7 @@ namespace PL.Symeza
         /// </summary>
         /// <param name="BlkName">name of the dynamic block</param>
         /// <param name="db">database to search</param>
-        public static ObjectIdCollection GetDynamicBlocksByName(string BlkName, Gssoft.Gscad.DatabaseServices.Database db = null)
+        public static ObjectIdCollection GetDynamicBlocksByName(string BlkName, Database db = null)
         {
             // When db is null, the choice of database is left to BlockHelper.
             return BlockHelper.GetDynamicBlockReferenceIds(BlkName, db);
@@ -30,7 +30,7 @@ namespace PL.Symeza
 		/// <param name="BlkName">name of the dynamic block</param>
 		/// <param name="trans">transaction to read the block definitions with</param>
 		/// <param name="db">database to search</param>
-		public static ObjectIdCollection GetDynamicBlocksByName(string BlkName, Transaction trans, Gssoft.Gscad.DatabaseServices.Database db = null)
+		public static ObjectIdCollection GetDynamicBlocksByName(string BlkName, Transaction trans, Database db = null)
 		{
 			// Use this overload inside an existing transaction, so that the block definitions are
 			// read with the caller's transaction.
