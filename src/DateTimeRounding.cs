@@ -63,6 +63,6 @@ internal static class DateTimeRounding
         }
         // The hours are truncated to whole seconds and then scaled to 100 ns ticks. For example,
         // 1.5 hours gives 5400 s, which is 54,000,000,000 ticks.
-        return new DateTime((long)(hours * 60.0 * 60.0) * 10000000L);
+        return new DateTime((long)(hours * 60.0 * 60.0) * TimeSpan.TicksPerSecond);
     }
 }

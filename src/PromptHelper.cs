@@ -66,7 +66,7 @@ internal sealed class PromptHelper
 		Editor editor = Core.Application.DocumentManager.MdiActiveDocument.Editor;
 		TypedValue[] filterList = new TypedValue[1]
 		{
-			new TypedValue(0, "LWPOLYLINE")
+			new TypedValue((int)DxfCode.Start, "LWPOLYLINE")
 		};
 		SelectionFilter filter = new SelectionFilter(filterList);
 		PromptSelectionOptions promptSelectionOptions = new PromptSelectionOptions();

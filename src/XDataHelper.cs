@@ -27,11 +27,11 @@ internal sealed class XDataHelper
 			bool appFound = false;
 			foreach (TypedValue current in xData)
 			{
-				if (current.TypeCode == 1001 && current.Value.ToString() == XDataAppName)
+				if (current.TypeCode == (int)DxfCode.ExtendedDataRegAppName && current.Value.ToString() == XDataAppName)
 				{
 					appFound = true;
 				}
-				else if (appFound && current.TypeCode == 1040)
+				else if (appFound && current.TypeCode == (int)DxfCode.ExtendedDataReal)
 				{
 					result = (double)current.Value;
 					break;
@@ -49,8 +49,8 @@ internal sealed class XDataHelper
 		EnsureRegApp(transaction, dbObject);
 		ResultBuffer resultBuffer = new ResultBuffer(new TypedValue[2]
 		{
-			new TypedValue(1001, XDataAppName),
-			new TypedValue(1040, value)
+			new TypedValue((int)DxfCode.ExtendedDataRegAppName, XDataAppName),
+			new TypedValue((int)DxfCode.ExtendedDataReal, value)
 		});
 		// This replaces the extended data for this application with the name and one value. The
 		// object must already be open for write.
@@ -87,7 +87,7 @@ internal sealed class XDataHelper
 			dbObject.UpgradeOpen();
 			// A buffer that holds only the application name removes that application's data from
 			// the object.
-			ResultBuffer resultBuffer = new ResultBuffer(new TypedValue(1001, XDataAppName));
+			ResultBuffer resultBuffer = new ResultBuffer(new TypedValue((int)DxfCode.ExtendedDataRegAppName, XDataAppName));
 			dbObject.XData = resultBuffer;
 			resultBuffer.Dispose();
 		}

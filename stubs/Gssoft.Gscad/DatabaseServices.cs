@@ -22,7 +22,9 @@ namespace Gssoft.Gscad.DatabaseServices
     public enum DxfCode
     {
         Start = 0,
-        LayerName = 8
+        LayerName = 8,
+        ExtendedDataRegAppName = 1001,
+        ExtendedDataReal = 1040
     }
 
     /// <summary>
